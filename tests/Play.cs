@@ -1,0 +1,50 @@
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The scripts keep static state, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A game started as the example host starts it, from the repository root, with a fixed seed.
+/// </summary>
+public abstract class Play
+{
+    protected readonly Host host;
+
+    protected Play()
+    {
+        string dir = Directory.GetCurrentDirectory();
+        while (!File.Exists(Path.Combine(dir, "data", "Rooms.txt"))) dir = Path.GetDirectoryName(dir);
+        Directory.SetCurrentDirectory(dir);
+        Random.InitState(7);
+        host = new Host(TextWriter.Null, false);
+    }
+
+    protected KeyboardControl control => host.player.GetComponent<KeyboardControl>();
+    protected GamePlay gamePlay => Object.FindObjectOfType<GamePlay>();
+    protected Transform player => host.player.transform;
+    protected string display => host.benson.text.Trim();
+
+    /// <summary>Runs through the crash landing, until the player stands at the landing spot.</summary>
+    protected void Land() => host.Run(8.5f);
+
+    /// <summary>Runs until the display shows the text, at most the given seconds; true when it did.</summary>
+    protected bool Shows(string text, float seconds = 10)
+    {
+        for (float t = 0; t < seconds; t += 0.1f)
+        {
+            if (display.Contains(text)) return true;
+            host.Run(0.1f);
+        }
+        return display.Contains(text);
+    }
+
+    protected static T Field<T>(object script, string name) =>
+        (T)script.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(script);
+
+    protected static void SetField(object script, string name, object value) =>
+        script.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(script, value);
+}
