@@ -596,13 +596,14 @@ public class GamePlay : MonoBehaviour
                 benson_text = keyboardControlScript.collapsingBuildingName;
                 wait_time = 3;
                 // A positive value jumps to a building-specific branch; otherwise the follow-up
-                // attack runs two seconds later and the counter stays at 93.
+                // attack runs two seconds later and the sequence ends.
                 if (keyboardControlScript.collapsingBuildingMoreInfo > 0)
                 {
                     messageCounter = keyboardControlScript.collapsingBuildingMoreInfo;
                 }
                 else
                 {
+                    messageCounter = 0;
                     Invoke("UFOAttackAfterBuildingShot", 2.0f);
                 }
                 break;
@@ -612,8 +613,8 @@ public class GamePlay : MonoBehaviour
                 messageCounter++;
                 break;
             case 96:
-                // The counter is not changed, so this step repeats on every wait interval while
-                // the delayed attack is queued.
+                // The sequence ends here; the attack follows two seconds later.
+                messageCounter = 0;
                 Invoke("UFOAttackAfterBuildingShot", 2.0f);
                 break;
             case 97:

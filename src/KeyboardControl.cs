@@ -611,6 +611,8 @@ public class KeyboardControl : MonoBehaviour {
                         // case, no building test is done this frame.
                         if (Vector3.Distance(UFO.gameObject.transform.position, bullet.gameObject.transform.position) < 1.0f)
                         {
+                            UFO.gameObject.SetActive(false);
+                            createStreetsScript.RemoveDistantObject(UFO.gameObject);
                             UFO = null;
                             ufoWarning.enabled = false;
                             gamePlayScript.BensonMessage("ENEMY SHIP DESTROYED", 3);
@@ -907,7 +909,7 @@ public class KeyboardControl : MonoBehaviour {
             {
                 // Picking up is blocked while counters 1 to 34 are running, which covers the
                 // opening messages.
-                if (gamePlayScript.messageCounter > 34 || gamePlayScript.messageCounter == 0)
+                if (gamePlayScript.messageCounter > 34 || gamePlayScript.messageCounter <= 0)
                 {
                     PickUpItem();
                 }
@@ -2905,6 +2907,7 @@ public class KeyboardControl : MonoBehaviour {
         if (cheatMode) return true;
         if (hasKitchenSink && hasWeb) return true;
         if (door_type == doorTypeEnum.NONE) return true;
+        if (door_type == doorTypeEnum.NORMAL) return true;
         if (door_type == doorTypeEnum.TRANSPORTER_2WAY) return true;
         if (door_type == doorTypeEnum.TRANSPORTER_1WAY) return true;
         if (door_type == doorTypeEnum.ELEVATOR_DOWN) return true;
@@ -2966,8 +2969,8 @@ public class KeyboardControl : MonoBehaviour {
 
     bool BuildingShot()
     {
-        // A bullet at z 0 or below is ended without a hit.
-        if (bullet.gameObject.transform.position.z <= 0.0f)
+        // A bullet that reaches the ground, y 0 or below, is ended without a hit.
+        if (bullet.gameObject.transform.position.y <= 0.0f)
         {
             return true;
         }
@@ -3044,6 +3047,7 @@ public class KeyboardControl : MonoBehaviour {
         // Named landmarks set the name for sequence 92. Some also set a follow-up sequence, and
         // the other buildings not listed here provoke an attack.
         collapsingBuildingPersist = collapsingBuilding;
+        collapsingBuildingMoreInfo = 0;
         switch (collapsingBuilding.gameObject.name)
         {
             case "Building_12-03.txt":
