@@ -3205,6 +3205,7 @@ public class KeyboardControl : MonoBehaviour {
         UFO.gameObject.transform.position = ufoPosition;
         // The ship makes 2 or 3 passes.
         UFOflycount = Random.Range(2, 4);
+        UFOflycounter = 0;
         UFOdirection = new Vector3(transform.position.x - UFO.gameObject.transform.position.x, transform.position.y + 1 - UFO.gameObject.transform.position.y, transform.position.z - UFO.gameObject.transform.position.z);
         UFOdirection.Normalize();
         UFOapproaching = true;

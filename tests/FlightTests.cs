@@ -200,6 +200,17 @@ public class FlightTests : Play
     }
 
     [Fact]
+    public void A_later_attack_makes_its_passes_and_shoots_again()
+    {
+        Ready();
+        Board(2);
+        SetField(control, "UFOflycounter", 3);     // as an earlier attack leaves it
+        control.PalyarAttack(false);
+        Assert.True(Until(() => CreateStreets.bulletItem.gameObject.activeSelf || control.UFO == null, 60));
+        Assert.NotNull(control.UFO);
+    }
+
+    [Fact]
     public void J15_an_enemy_ship_hit_by_the_players_bullet_is_destroyed_and_hidden()
     {
         Ready();
