@@ -2412,10 +2412,10 @@ public class KeyboardControl : MonoBehaviour {
             }
             else
             {
+                itemToSell = null;
                 if (gamePlayScript.messageCounter > 0)
                 {
                     gamePlayScript.BensonMessage("", 0);
-                    itemToSell = null;
                 }
                 if (otherRoom.name.Length > 0)
                 {
@@ -2789,7 +2789,6 @@ public class KeyboardControl : MonoBehaviour {
         CreateStreets.pickedUpItems.Remove(item);
         audioSource.PlayOneShot(clipBell, volume);
         item.gameObject.SetActive(true);
-        PickDropImportantItem(item, false);
         // Dropping the item the current room wants sells it: it is marked sold, credits are added
         // and the sale message plays.
         if (itemToSell == item)
@@ -2802,6 +2801,7 @@ public class KeyboardControl : MonoBehaviour {
                 mechanoidSold = true;
             }
         }
+        PickDropImportantItem(item, false);
         if (!underground)
         {
             createStreetsScript.AddDistantObject(item.gameObject, item, false);
