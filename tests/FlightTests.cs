@@ -31,9 +31,6 @@ public class FlightTests : Play
         return b;
     }
 
-    /// <summary>Presses the keys for a tenth of a second, then lets go.</summary>
-    void Press(params string[] keys) { host.Run(0.1f, keys); host.Run(0.05f); }
-
     /// <summary>Runs until the condition holds, at most the given seconds.</summary>
     bool Until(System.Func<bool> done, float seconds, params string[] keys)
     {
@@ -268,7 +265,7 @@ public class FlightTests : Play
     {
         Ready();
         Board(2);
-        Press("0");
+        host.Run(0.15f, "0");
         Vector3 p = player.position;
         player.position = new Vector3(p.x, 20, p.z);
         player.rotation = Quaternion.Euler(40, 0, 0);

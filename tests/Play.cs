@@ -31,6 +31,13 @@ public abstract class Play
     /// <summary>Runs through the crash landing, until the player stands at the landing spot.</summary>
     protected void Land() => host.Run(8.5f);
 
+    /// <summary>Holds the keys for a frame, then lets go for a frame.</summary>
+    protected void Press(params string[] keys)
+    {
+        host.Run(1 / 60f, keys);
+        host.Run(1 / 60f);
+    }
+
     /// <summary>Runs until the display shows the text, at most the given seconds; true when it did.</summary>
     protected bool Shows(string text, float seconds = 10)
     {

@@ -13,12 +13,6 @@ public class RoomTests : Play
     Room Here => control.actualRoom;
     float Heading => Mathf.Round(player.eulerAngles.y);
 
-    void Press(string key)
-    {
-        host.Run(1 / 60f, key);
-        host.Run(1 / 60f);
-    }
-
     /// <summary>Lands and skips the status report, which blocks T and restarts when walking.</summary>
     void Landed()
     {
