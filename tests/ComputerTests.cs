@@ -28,13 +28,6 @@ public class ComputerTests : Play
         return n;
     }
 
-    /// <summary>Runs until the display reads exactly the line, at most the given seconds.</summary>
-    bool Reads(string line, float seconds)
-    {
-        for (float t = 0; t < seconds && display != line; t += 0.1f) host.Run(0.1f);
-        return display == line;
-    }
-
     [Fact]
     public void J3_lines_are_typed_letter_by_letter_into_23_characters_and_beeped_letter_by_letter()
     {
@@ -153,7 +146,7 @@ public class ComputerTests : Play
         gamePlay.BensonSequence(122);
         Assert.True(Shows("M E R C E N A R Y", 2));
         Assert.True(Shows("NOVADRIVE COUNTDOWN", 10));
-        foreach (string n in new[] { "3", "2", "1", "0" }) Assert.True(Reads(n, 3));
+        foreach (string n in new[] { "3", "2", "1", "0" }) Assert.True(Until(() => display == n, 3));
         Assert.False(gamePlay.novadriveStarted);
         Assert.True(Shows("NOVADRIVE ENGAGED", 4));
         Assert.True(gamePlay.novadriveStarted);

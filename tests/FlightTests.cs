@@ -31,13 +31,6 @@ public class FlightTests : Play
         return b;
     }
 
-    /// <summary>Runs until the condition holds, at most the given seconds.</summary>
-    bool Until(System.Func<bool> done, float seconds, params string[] keys)
-    {
-        for (float t = 0; t < seconds && !done(); t += 1 / 60f) host.Run(1 / 60f, keys);
-        return done();
-    }
-
     /// <summary>Lands, takes the lift at 09-06 down to room 1 and walks east through the doors to room 16.</summary>
     void EnterCommunicationRoom()
     {

@@ -38,16 +38,15 @@ public abstract class Play
         host.Run(1 / 60f);
     }
 
-    /// <summary>Runs until the display shows the text, at most the given seconds; true when it did.</summary>
-    protected bool Shows(string text, float seconds = 10)
+    /// <summary>Runs frame by frame with the keys held until the condition holds, at most the given seconds.</summary>
+    protected bool Until(System.Func<bool> done, float seconds, params string[] keys)
     {
-        for (float t = 0; t < seconds; t += 0.1f)
-        {
-            if (display.Contains(text)) return true;
-            host.Run(0.1f);
-        }
-        return display.Contains(text);
+        for (float t = 0; t < seconds && !done(); t += 1 / 60f) host.Run(1 / 60f, keys);
+        return done();
     }
+
+    /// <summary>Runs until the display shows the text, at most the given seconds; true when it did.</summary>
+    protected bool Shows(string text, float seconds = 10) => Until(() => display.Contains(text), seconds);
 
     protected static T Field<T>(object script, string name) =>
         (T)script.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(script);

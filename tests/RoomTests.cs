@@ -17,7 +17,7 @@ public class RoomTests : Play
     void Landed()
     {
         Land();
-        for (int i = 0; i < 100 && gamePlay.messageCounter == 0; i++) host.Run(0.1f);
+        Until(() => gamePlay.messageCounter != 0, 10);
         gamePlay.messageCounter = 0;
     }
 
@@ -27,7 +27,7 @@ public class RoomTests : Play
         Elevator cage = CreateStreets.elevators[0];
         player.position = new Vector3(cage.centerPos.x, 1, cage.centerPos.z);
         Press("e");
-        for (int i = 0; i < 100 && !control.underground; i++) host.Run(0.1f);
+        Until(() => control.underground, 10);
         Assert.Equal(1, Here.roomIndex);
     }
 
@@ -45,8 +45,7 @@ public class RoomTests : Play
     /// <summary>Walks ahead until the player is in that room; false if not within the seconds.</summary>
     bool WalkInto(int index, float seconds = 12)
     {
-        for (int frame = 0; frame < seconds * 60 && Here.roomIndex != index; frame++) host.Run(1 / 60f, "up");
-        return Here.roomIndex == index;
+        return Until(() => Here.roomIndex == index, seconds, "up");
     }
 
     [Fact]
@@ -170,7 +169,7 @@ public class RoomTests : Play
         Assert.True(Thing("Large Box").gameObject.activeSelf);
 
         Press("e");                                       // up for the kitchen sink
-        for (int i = 0; i < 100 && control.underground; i++) host.Run(0.1f);
+        Until(() => !control.underground, 10);
         player.position = new Vector3(4001, 1, 4001);
         for (int i = 0; i < 4; i++) Press("t");
         Down();

@@ -265,7 +265,7 @@ public class WalkTests : Play
         host.Run(3, "up");
         Assert.Same(CreateStreets.rooms[171], control.actualRoom);
         Assert.Contains("clipDoor", host.sounds);
-        for (int i = 0; i < 300 && control.underground; i++) host.Run(Frame, "up");   // to 171's east door
+        Until(() => !control.underground, 5, "up");   // to 171's east door
         Assert.False(control.underground);                 // out to room 0: the sky above the city
         Assert.True(CityShown);
         Assert.False(CreateStreets.rooms[171].gameObject.activeSelf);
