@@ -393,7 +393,8 @@ public class KeyboardControl : MonoBehaviour {
         }
 
         // The teleport flash ramps the room light up at 100 per second to past 50, then back down
-        // to 1.5, about a second in all. The room's own colour is then restored.
+        // to 1.5, about a second in all. The room's own colour and intensity 1.5 are then
+        // restored.
         if (teleporting)
         {
             if (teleportingIncreaseBrightness)
@@ -412,6 +413,7 @@ public class KeyboardControl : MonoBehaviour {
                 {
                     teleporting = false;
                     teleportRoom.lightComp.color = teleportRoom.backgroundColor;
+                    teleportRoom.lightComp.intensity = 1.5f;
                 }
             }
         }
@@ -479,9 +481,9 @@ public class KeyboardControl : MonoBehaviour {
             else
             {
                 // On the pass before the last, the ship fires once it is beyond half its turn
-                // distance. Shoot refuses while a bullet is already out, so this repeats
-                // harmlessly.
-                if (UFOflycounter == UFOflycount - 1 && distance > UFOshootDistance)
+                // distance. Shoot refuses while a bullet is already out. Beyond the turn distance
+                // the ship turns back, on this pass too.
+                if (UFOflycounter == UFOflycount - 1 && distance > UFOshootDistance && distance <= UFOdistance)
                 {
                     Shoot(true);
                 }
@@ -1315,7 +1317,7 @@ public class KeyboardControl : MonoBehaviour {
                                 {
                                     camera_rotation_speed_X = -frameOrbitSpeed;
                                 }
-                                else if (camera_speed > onboardShip.shipTakeOff * speedRatio)
+                                else if (onboardShip.maxSpeedAir > 0 && camera_speed > onboardShip.shipTakeOff * speedRatio)
                                 {
                                     camera_rotation_speed_X = -frameOrbitSpeed;
                                     onRoof = false;
@@ -2689,17 +2691,14 @@ public class KeyboardControl : MonoBehaviour {
             movement_type = 0;
             onboardShip.gameObject.SetActive(true);
             onboardShip.gameObject.transform.position = transform.position - new Vector3(0, CreateStreets.playerUpGround, 0);
-            onboardShip.gameObject.transform.rotation = transform.rotation;
             if (onboardShip.shipType == shipTypeEnum.INTERSTELLAR)
             {
                 transform.RotateAround(transform.position, transform.right, 90.0f);
                 sky.SetActive(false);
                 CreateStreets.orbitalItem.gameObject.SetActive(true);
             }
-            else
-            {
-                onboardShip.gameObject.transform.RotateAround(onboardShip.gameObject.transform.position, transform.up, 180.0f);
-            }
+            onboardShip.gameObject.transform.rotation = transform.rotation;
+            onboardShip.gameObject.transform.RotateAround(onboardShip.gameObject.transform.position, transform.up, 180.0f);
             createStreetsScript.AddDistantObject(onboardShip.gameObject, onboardShip, false);
             onboardShip = null;
         }

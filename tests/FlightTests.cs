@@ -369,6 +369,51 @@ public class FlightTests : Play
     // The mends (each fails on the code before them).
 
     [Fact]
+    public void A_missed_shot_is_followed_by_the_last_pass_and_the_ship_leaving_then_the_player_can_fire()
+    {
+        Ready();
+        Board(2);
+        control.PalyarAttack(false);
+        Assert.True(Until(() => CreateStreets.bulletItem.gameObject.activeSelf, 60));
+        player.position += new Vector3(2000, 0, 0);      // out of the shot's reach: it misses
+        Assert.True(Until(() => control.UFO == null, 90));
+        Assert.False(host.ufoWarning.enabled);
+        Assert.Equal("SPD 0", host.speed.text);           // never hit
+        Press("insert");
+        Assert.Equal(2, Count("clipShoot"));
+    }
+
+    [Fact]
+    public void Leaving_the_interstellar_ship_puts_it_back_as_it_stood_and_boarding_again_faces_the_same_way()
+    {
+        Ready();
+        Transform ship = Interstellar.gameObject.transform;
+        float Off(Quaternion was, Transform now) => Vector3.Distance(was * Vector3.forward, now.forward) + Vector3.Distance(was * Vector3.up, now.up);
+        Quaternion stood = ship.rotation;
+        Board(6);
+        Quaternion boarded = player.rotation;
+        Press("l");
+        Assert.True(Off(stood, ship) < 0.01f);
+        Press("b");
+        Assert.Equal("90", host.elevation.text);
+        Assert.True(Off(boarded, player) < 0.01f);
+    }
+
+    [Fact]
+    public void A_car_without_air_speed_stays_on_the_ground_when_pulled_up()
+    {
+        Ready();
+        Board(1);                                  // the hovercar
+        Press("0");
+        host.Run(1, "down");
+        host.Run(2.5f, "up");
+        Assert.Equal("ALT 0", host.altitude.text);
+        Assert.Equal("0", host.elevation.text);
+        Press("l");
+        Assert.Equal(0, KeyboardControl.movement_type);
+    }
+
+    [Fact]
     public void A_bullet_below_world_z_0_still_hits_a_row_00_building_and_one_aimed_at_the_ground_ends()
     {
         Ready();

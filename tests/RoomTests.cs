@@ -206,6 +206,7 @@ public class RoomTests : Play
         Assert.True(transporter.lightComp.intensity > 10);
         host.Run(1.5f);
         Assert.Equal(transporter.backgroundColor, transporter.lightComp.color);
+        Assert.Equal(1.5f, transporter.lightComp.intensity);
 
         host.Run(3.5f, "left");                           // turn round to the same door
         Assert.Equal(270, Heading);
@@ -221,7 +222,7 @@ public class RoomTests : Play
     }
 
     [Fact]
-    public void Dark_rooms_are_black_without_the_photon_emitter_or_sights_and_the_one_way_transporter_leads_on()
+    public void Dark_rooms_are_black_without_the_photon_emitter_or_sights_and_the_one_way_transporter_leads_on_and_back()
     {
         Landed();
         Down();
@@ -245,12 +246,16 @@ public class RoomTests : Play
         Assert.True(WalkInto(32));
         Assert.False(host.blackScreen.enabled);
         Assert.Contains("clipTeleport", host.sounds);
-        Door arrival = CreateStreets.rooms[32].doors.Single();
+        Door arrival = CreateStreets.rooms[32].doors[0];  // its west door, back to 31
         Assert.Equal(arrival.centerPos.ToString(), player.position.ToString());
-        Assert.Equal(270, Heading);
-        host.Run(3.5f, "left");
-        Assert.True(WalkInto(33, 3));                     // the only way on, without a flash
+        Assert.Equal(90, Heading);
+        host.Run(1.5f);                                   // the flash ends
+        Assert.True(WalkInto(33, 5));                     // on east, without a flash
         Assert.Equal(1, host.sounds.Count(s => s == "clipTeleport"));
+        host.Run(3.5f, "left");
+        Assert.True(WalkInto(32, 5));
+        host.Run(3.5f, "left");
+        Assert.True(WalkInto(31, 5));                     // out of 33 by way of 32
     }
 
     [Fact]
