@@ -44,10 +44,10 @@ public class BensonAudioGenerator : MonoBehaviour
             // Movement type 0 adds no engine noise even on the planet.
             if (KeyboardControl.movement_type != 0) {
                 float cameraSpeed = Mathf.Sqrt(Mathf.Pow(KeyboardControl.camera_speed,2) + Mathf.Pow(KeyboardControl.camera_side_speed,2) + Mathf.Pow(KeyboardControl.camera_up_speed,2));
-                // Above 80 the slope drops from 0.0003 to 0.00005, so speed 80 gives 0.03 and
-                // speed 280 gives 0.04.
+                // Above 80 the slope drops from 0.0003 to 0.00005, so speed 80 gives 0.024 and
+                // speed 280 gives 0.034.
                 if (cameraSpeed > 80) {
-                    volume2 = 0.03f + (cameraSpeed - 80f) * 0.00005f;
+                    volume2 = 0.024f + (cameraSpeed - 80f) * 0.00005f;
                 } else {
                     volume2 = cameraSpeed * 0.0003f;
                 }
@@ -56,34 +56,37 @@ public class BensonAudioGenerator : MonoBehaviour
         } else if (landingOnTarg) {
             volume2 = 0.05f;
         }
+        // The main thread may set a new text at any time, so this buffer plays the one read here.
+        string text = bensonText;
         // Data is interleaved, so n steps one frame and i picks the channel within it.
         for (int n = 0; n < data.Length; n += channels) {
             for (int i = 0; i < channels; i++) {
                 if (volume2 > 0) {
                     data[n + i] += (float)(rand.NextDouble() * 2 - 1) * volume2;
                 }
-				if (bensonText.Length > 0) {
+				if (text.Length > 0) {
 					// A new text restarts playback from its first letter at sample zero.
-					if (!bensonTextLast.Equals (bensonText)) {
-						bensonTextLast = bensonText;
+					if (!bensonTextLast.Equals (text)) {
+						bensonTextLast = text;
                         time = 0;
 						bensonLetterCounter = 0;
 					}
-					char letter = bensonText [bensonLetterCounter];
+					char letter = text [bensonLetterCounter];
 					data [n + i] += GetBensonWave (letter, time, (int)(sampleRate * bensonLetterTime), sampleRate, volume);
 				}
             }
 			// Time advances once per frame, not per channel, so every channel hears the same
 			// sample.
-			if (bensonText.Length > 0) {
+			if (text.Length > 0) {
 				time++;
 				if (time >= sampleRate * bensonLetterTime) {
 					time = 0;
 					bensonLetterCounter++;
 					// After the last letter the text is cleared, which silences the voice until a
-					// new text is set.
-					if (bensonLetterCounter >= bensonText.Length) {
-						bensonText = "";
+					// new text is set; a text the main thread set meanwhile is kept.
+					if (bensonLetterCounter >= text.Length) {
+						System.Threading.Interlocked.CompareExchange(ref bensonText, "", text);
+						text = "";
 						bensonTextLast = "";
 						bensonLetterCounter = 0;
 					}
@@ -162,8 +165,8 @@ public class BensonAudioGenerator : MonoBehaviour
 	/// </summary>
 	float castleFunc(float pos, float level1, float level2, float side, float top1, float top2) {
 		float height = 0;
-		float height1_per_step = side/level1;
-		float height2_per_step = side/level2;
+		float height1_per_step = level1;
+		float height2_per_step = level2 - level1;
 		
 		if (pos > side+top1+side+top2+side+top1+side) {
 			height = 0f;

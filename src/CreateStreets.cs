@@ -215,7 +215,7 @@ public class CreateStreets : MonoBehaviour
         else if (file_name.Equals("Object_07.txt"))     // Interstellar Module
             interstellarItem = itemObject;
         
-        StreamReader inp_stm = new StreamReader("data/" + file_name);
+        using StreamReader inp_stm = new StreamReader("data/" + file_name);
         string lineData = inp_stm.ReadLine();
 
         // Vertex coordinates are integers scaled by item_scale. A coordinate of 10 becomes 2.0.
@@ -295,7 +295,7 @@ public class CreateStreets : MonoBehaviour
     /// </summary>
     private void CreateBuilding(string filename, Vector3 position)
     {
-        StreamReader inp_stm = new StreamReader("data/" + filename);
+        using StreamReader inp_stm = new StreamReader("data/" + filename);
         string lineData = inp_stm.ReadLine();
 
         if (lineData.Equals("NO BUILDING"))
@@ -548,7 +548,7 @@ public class CreateStreets : MonoBehaviour
     /// </summary>
     public void CreateItems()
     {
-        StreamReader inp_stm = new StreamReader("data/ObjectsStates.txt");
+        using StreamReader inp_stm = new StreamReader("data/ObjectsStates.txt");
         string lineData;
 
         for (int i = 0; i < 63; i++)
@@ -806,6 +806,7 @@ public class CreateStreets : MonoBehaviour
         }
 
         tmpDistantObject.gameObject = game_object;
+        tmpDistantObject.item = item;
         // The current position and scale are saved as the true values. Register only after the
         // object is placed, or the saved position will be wrong.
         tmpDistantObject.originalPosition = game_object.transform.position;
@@ -848,7 +849,7 @@ public class CreateStreets : MonoBehaviour
     /// </summary>
     public void CreateRooms()
     {
-        StreamReader inp_stm = new StreamReader("data/Rooms.txt");
+        using StreamReader inp_stm = new StreamReader("data/Rooms.txt");
         string lineData;
 
         for (int i = 0; i < 8; i++)

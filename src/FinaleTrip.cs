@@ -25,8 +25,8 @@ public class FinaleTrip : MonoBehaviour
 
     void Update()
     {
-        // Above y 1000 the ship accelerates downward to 20 units per frame; below it the speed
-        // decays by 1 per second until the ship stops.
+        // Above y 1000 the ship accelerates downward to 20 units per frame at 60 frames a second;
+        // below it the speed decays by 1 per second until the ship stops.
         if (transform.position.y > 1000.0f)
         {
             if (ship_speed < 20.0f)
@@ -34,9 +34,9 @@ public class FinaleTrip : MonoBehaviour
                 ship_speed += 10 * Time.deltaTime;
             }
 
-            // Speed is subtracted per frame, not scaled by deltaTime, so descent distance depends
-            // on frame rate.
-            transform.position -= new Vector3(0,ship_speed, 0);
+            // Speed is scaled by deltaTime, so the descent keeps time with the message and music at
+            // any frame rate.
+            transform.position -= new Vector3(0,ship_speed * 60 * Time.deltaTime, 0);
             // The sky follows one unit below the ship so it stays in view during the descent.
             sky.transform.position = transform.position - new Vector3(0, 1, 0);
             float opacity = 1.0f;
@@ -72,7 +72,7 @@ public class FinaleTrip : MonoBehaviour
                 }
                 if (ship_speed > 0.0f)
                 {
-                    transform.position -= new Vector3(0, ship_speed, 0);
+                    transform.position -= new Vector3(0, ship_speed * 60 * Time.deltaTime, 0);
                 }
             }
 

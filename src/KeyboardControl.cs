@@ -609,10 +609,12 @@ public class KeyboardControl : MonoBehaviour {
                     bool UFOshot = false;
                     if (UFO != null)
                     {
-                        // The player's bullet destroys the attacking ship within 1 unit. In that
-                        // case, no building test is done this frame.
+                        // The player's bullet destroys the attacking ship within 1 unit and ends
+                        // there, with no building test.
                         if (Vector3.Distance(UFO.gameObject.transform.position, bullet.gameObject.transform.position) < 1.0f)
                         {
+                            CreateStreets.bulletItem.gameObject.SetActive(false);
+                            bullet = null;
                             UFO.gameObject.SetActive(false);
                             createStreetsScript.RemoveDistantObject(UFO.gameObject);
                             UFO = null;
@@ -705,11 +707,19 @@ public class KeyboardControl : MonoBehaviour {
             float imageBegin = elevatorImageBegin / 521.0f * screenHeight;
             float imageSpeedRatio = elevatorImageSpeedRatio / 521.0f * screenHeight;
 
+            float playerPosY = transform.position.y;
+            if (onRoof)
+            {
+                if (playerPosY > 60000.0f)
+                {
+                    playerPosY -= 64997.0f;
+                }
+            }
             float playerDepthMiddle = (Mathf.Abs(elevatorDepth) + 1) / 2;
-            float playerPosRatio = playerDepthMiddle + 2.0f - Mathf.Abs(transform.position.y + playerDepthMiddle);
+            float playerPosRatio = playerDepthMiddle + 2.0f - Mathf.Abs(playerPosY + playerDepthMiddle);
             transform.position += transform.up * elevatorSpeed * playerPosRatio * Time.deltaTime;
             elevatorImage.transform.position = new Vector3(elevatorImage.transform.position.x,
-                imageBegin - transform.position.y * imageSpeedRatio, elevatorImage.transform.position.z);
+                imageBegin - playerPosY * imageSpeedRatio, elevatorImage.transform.position.z);
 
             if (!elevatorImage.enabled) elevatorImage.enabled = true;
 
@@ -722,14 +732,6 @@ public class KeyboardControl : MonoBehaviour {
                 }
             }
 
-            float playerPosY = transform.position.y;
-            if (onRoof)
-            {
-                if (playerPosY > 60000.0f)
-                {
-                    playerPosY -= 64997.0f;
-                }
-            }
             // The lift stops at y = 1, measured on the ground-relative scale. On the roof the real
             // stop is 64998, which is the same point shifted up by 64997.
             if (playerPosY >= 1.0f)
@@ -2342,7 +2344,7 @@ public class KeyboardControl : MonoBehaviour {
                                 transform.RotateAround(transform.position, transform.up, 90);
                                 break;
                             case 2:
-                                transform.RotateAround(transform.position, transform.up, 90);
+                                transform.RotateAround(transform.position, transform.up, -90);
                                 break;
                             case 3:
                                 transform.RotateAround(transform.position, transform.up, 180);

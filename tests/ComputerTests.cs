@@ -63,7 +63,7 @@ public class ComputerTests : Play
         KeyboardControl.camera_speed = 200;
         float fast = Pull(800).Max(Math.Abs);
         Assert.InRange(slow, 0.001f, 0.012f);
-        Assert.InRange(fast, 0.03f, 0.036f);
+        Assert.InRange(fast, 0.025f, 0.03f);
         KeyboardControl.movement_type = 0;
         KeyboardControl.camera_speed = 0;
     }

@@ -214,6 +214,7 @@ public class FlightTests : Play
         Assert.True(Shows("ENEMY SHIP DESTROYED"));
         Assert.Null(control.UFO);
         Assert.False(CreateStreets.UFOItem.gameObject.activeSelf);
+        Assert.False(CreateStreets.bulletItem.gameObject.activeSelf);   // the shot ends on the ship
         Assert.False(host.ufoWarning.enabled);
     }
 

@@ -261,6 +261,13 @@ public class WalkTests : Play
         Assert.True(control.underground && room8.gameObject.activeSelf && StreetsHidden);
         Assert.Equal(-20, player.position.y);
         Assert.Equal(90, Heading, 1);                      // facing its east door
+        host.Run(Frame, "e");                              // up to the roof, rising all the way
+        float lowest = 1e9f;
+        Until(() => { if (player.position.y > 1000) lowest = Mathf.Min(lowest, player.position.y); return !control.elevatorMovingUp; }, 10);
+        Assert.InRange(lowest, 64990, 64998);
+        Assert.Equal(64998, player.position.y);
+        Lift();                                            // and down again
+        Assert.Equal(-20, player.position.y);
 
         host.Run(3, "up");
         Assert.Same(CreateStreets.rooms[171], control.actualRoom);
