@@ -87,7 +87,7 @@ public class CreateStreets : MonoBehaviour
     {
         RotateBuildings();
         UpdateDistantObjects();
-        UpdateBuidingsVisibility();
+        UpdateBuildingsVisibility();
     }
 
     public void CreateBuildings()
@@ -394,7 +394,7 @@ public class CreateStreets : MonoBehaviour
         TmpBuilding.minPos = new Vector3(999999.0f, 999999.0f, 999999.0f);
         TmpBuilding.maxPos = new Vector3(-999999.0f, -999999.0f, -999999.0f);
 
-        // Each building gets its own transparent material, so UpdateBuidingsVisibility can fade
+        // Each building gets its own transparent material, so UpdateBuildingsVisibility can fade
         // one building's alpha without touching the others. Render queue 3000 draws these lines
         // with the transparent pass. Buildings with no white lines get no material and are never
         // faded.
@@ -1841,7 +1841,7 @@ public class CreateStreets : MonoBehaviour
     /// buildingFadeDistance. With 450 and 200, a distance of 550 gives 0.5, and beyond 650 the
     /// building is deactivated. Underground, the last state is kept.
     /// </summary>
-    public void UpdateBuidingsVisibility()
+    public void UpdateBuildingsVisibility()
     {
         if (keyboardControlScript.underground == true)
             return;
@@ -1876,7 +1876,7 @@ public class CreateStreets : MonoBehaviour
                 }
             }
         }   //  for (int i=0;i<buildings.Count;i++)
-    }   //  UpdateBuidingsVisibility()
+    }   //  UpdateBuildingsVisibility()
 
     private static string kTAG = "CreateStreetsTag";
     private Logger myLogger;

@@ -270,7 +270,7 @@ public class GamePlay : MonoBehaviour
                 wait_time = 3;
                 // After the purchase prompts, a player who already moved is sent to the long-walk
                 // branch at 47 instead of the idle nagging from 31.
-                if (keyboardControlScript.moveAferStart)
+                if (keyboardControlScript.moveAfterStart)
                 {
                     messageCounter = 47;
                 }

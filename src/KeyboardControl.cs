@@ -42,7 +42,7 @@ public class KeyboardControl : MonoBehaviour {
     bool hasKitchenSink;
     bool hasWeb;
     bool hasPowerAmp;
-    bool hasPhotoEmitter;
+    bool hasPhotonEmitter;
     bool hasPassport;
     bool hasMetalDetector;
     bool hasNovaDrive;
@@ -72,7 +72,7 @@ public class KeyboardControl : MonoBehaviour {
 
     public bool dartBought;
     public bool dartStolen;
-    public bool moveAferStart;
+    public bool moveAfterStart;
 
     Room teleportRoom;
     bool teleporting;
@@ -944,7 +944,7 @@ public class KeyboardControl : MonoBehaviour {
                 case 0: // walk
                     if (Input.GetKey("up"))
                     {
-                        moveAferStart = true;
+                        moveAfterStart = true;
                         // The first movement during counters 31 to 35 moves the messages on to
                         // sequence 44.
                         if (gamePlayScript.messageCounter > 30 && gamePlayScript.messageCounter < 36) gamePlayScript.BensonSequence(44);
@@ -961,7 +961,7 @@ public class KeyboardControl : MonoBehaviour {
                     }
                     else if (Input.GetKey("down"))
                     {
-                        moveAferStart = true;
+                        moveAfterStart = true;
                         if (gamePlayScript.messageCounter > 30 && gamePlayScript.messageCounter < 36) gamePlayScript.BensonSequence(44);
                         if (Input.GetKey(KeyCode.LeftShift))
                         {
@@ -1682,17 +1682,17 @@ public class KeyboardControl : MonoBehaviour {
             // ahead_altitude was taken at the start of the frame, so this difference covers every
             // vertical move made this frame, including the orbit rotation.
             float differenceAltitude = transform.position.y - ahead_altitude;
-            float alitudeFactor = 0.0f;
+            float altitudeFactor = 0.0f;
             // Between altitude 4000 and 11000, half of this frame's climb or descent is added
             // again, so vertical movement there runs at 1.5 times.
             if (altitude > 4000 && altitude < 11000 && !fallingDown)
             {
-                alitudeFactor = 0.5f;
+                altitudeFactor = 0.5f;
                 transform.position = new Vector3(transform.position.x,
-                    transform.position.y + differenceAltitude * alitudeFactor,
+                    transform.position.y + differenceAltitude * altitudeFactor,
                     transform.position.z);
             }
-            // A climb in a boarded ship is pulled back by alitudeFactor times the climb. A factor
+            // A climb in a boarded ship is pulled back by altitudeFactor times the climb. A factor
             // of 1 cancels it entirely, which caps how high that ship type can go.
             if (differenceAltitude > 0 && onboardShip != null && !fallingDown)
             {
@@ -1703,19 +1703,19 @@ public class KeyboardControl : MonoBehaviour {
                         {
                             // (87000 - (87000 - altitude)) equals altitude, so the factor here is
                             // altitude / 10000. At 70000 it is 7.
-                            alitudeFactor = (87000 - (87000 - altitude)) * 0.0001f;
+                            altitudeFactor = (87000 - (87000 - altitude)) * 0.0001f;
                         }
                         break;
                     case shipTypeEnum.HEXAPOD:
                         if (altitude >= 10000)
                         {
-                            alitudeFactor = (13000 - (13000 - altitude)) * 0.0001f;
+                            altitudeFactor = (13000 - (13000 - altitude)) * 0.0001f;
                         }
                         break;
                     case shipTypeEnum.CHEESE:
                         if (altitude >= 90000)
                         {
-                            alitudeFactor = (104000 - (104000 - altitude)) * 0.0001f;
+                            altitudeFactor = (104000 - (104000 - altitude)) * 0.0001f;
                         }
                         break;
                     case shipTypeEnum.DART:
@@ -1723,7 +1723,7 @@ public class KeyboardControl : MonoBehaviour {
                         {
                             if (altitude >= 90000)
                             {
-                                alitudeFactor = (104000 - (104000 - altitude)) * 0.0001f;
+                                altitudeFactor = (104000 - (104000 - altitude)) * 0.0001f;
                             }
                         }
                         else
@@ -1732,61 +1732,61 @@ public class KeyboardControl : MonoBehaviour {
                             // 11000 upward. From 23000 it is cancelled completely.
                             if (altitude >= 23000)
                             {
-                                alitudeFactor = 1.0f;
+                                altitudeFactor = 1.0f;
                             }
                             else if (altitude >= 22000)
                             {
-                                alitudeFactor = 0.999f;
+                                altitudeFactor = 0.999f;
                             }
                             else if (altitude >= 21000)
                             {
-                                alitudeFactor = 0.995f;
+                                altitudeFactor = 0.995f;
                             }
                             else if (altitude >= 20000)
                             {
-                                alitudeFactor = 0.99f;
+                                altitudeFactor = 0.99f;
                             }
                             else if (altitude >= 19000)
                             {
-                                alitudeFactor = 0.985f;
+                                altitudeFactor = 0.985f;
                             }
                             else if (altitude >= 18000)
                             {
-                                alitudeFactor = 0.98f;
+                                altitudeFactor = 0.98f;
                             }
                             else if (altitude >= 17000)
                             {
-                                alitudeFactor = 0.975f;
+                                altitudeFactor = 0.975f;
                             }
                             else if (altitude >= 16000)
                             {
-                                alitudeFactor = 0.970f;
+                                altitudeFactor = 0.970f;
                             }
                             else if (altitude >= 15000)
                             {
-                                alitudeFactor = 0.94f;
+                                altitudeFactor = 0.94f;
                             }
                             else if (altitude >= 14000)
                             {
-                                alitudeFactor = 0.9f;
+                                altitudeFactor = 0.9f;
                             }
                             else if (altitude >= 13000)
                             {
-                                alitudeFactor = 0.85f;
+                                altitudeFactor = 0.85f;
                             }
                             else if (altitude >= 12000)
                             {
-                                alitudeFactor = 0.8f;
+                                altitudeFactor = 0.8f;
                             }
                             else if (altitude >= 11000)
                             {
-                                alitudeFactor = 0.7f;
+                                altitudeFactor = 0.7f;
                             }
                         }
                         break;
                 }
                 transform.position = new Vector3(transform.position.x,
-                                                transform.position.y - differenceAltitude * alitudeFactor,
+                                                transform.position.y - differenceAltitude * altitudeFactor,
                                                 transform.position.z);
             }
             // Altitude is recomputed because the corrections above moved the position after the
@@ -2201,7 +2201,7 @@ public class KeyboardControl : MonoBehaviour {
 
     void SwitchSceneryToUnderground()
     {
-        DiseEnableCity(false);
+        EnableCity(false);
         actualRoom.gameObject.SetActive(true);
         float newPosY = transform.position.y;
         if (onRoof)
@@ -2220,7 +2220,7 @@ public class KeyboardControl : MonoBehaviour {
 
     void SwitchSceneryToGround()
     {
-        DiseEnableCity(true);
+        EnableCity(true);
         actualRoom.gameObject.SetActive(false);
         if (onRoof)
         {
@@ -2254,7 +2254,7 @@ public class KeyboardControl : MonoBehaviour {
             transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
             onRoof = false;
             underground = false;
-            DiseEnableCity(true);
+            EnableCity(true);
             actualRoom.gameObject.SetActive(false);
             StartFallingDown();
             return true;
@@ -2366,9 +2366,9 @@ public class KeyboardControl : MonoBehaviour {
             {
                 if (door.doorType == doorTypeEnum.PHOTON_EMITTER)
                 {
-                    blackScreen.enabled = !hasPhotoEmitter;
+                    blackScreen.enabled = !hasPhotonEmitter;
                     otherRoom.photonRoom = true;
-                    if (!hasPhotoEmitter)
+                    if (!hasPhotonEmitter)
                     {
                         gamePlayScript.BensonMessage("IT'S VERY DARK IN HERE", 3);
                     }
@@ -2842,7 +2842,7 @@ public class KeyboardControl : MonoBehaviour {
                 {
                     blackScreen.enabled = !pickup;
                 }
-                hasPhotoEmitter = pickup;
+                hasPhotonEmitter = pickup;
                 break;
             case "Pass":
                 hasPassport = pickup;
@@ -3229,7 +3229,7 @@ public class KeyboardControl : MonoBehaviour {
         StartFallingDown();
     }
 
-    void DiseEnableCity(bool enable)
+    void EnableCity(bool enable)
     {
         if (enable)
         {
