@@ -153,10 +153,10 @@ public class BensonAudioGenerator : MonoBehaviour
 	}
 
 	float bensonFunc (float pos,char letter) {
-		float volume = 1f / 16f;
-		float size = 3 * volume;
+		float side = 1f / 16f;
+		float top = 3 * side;
 		// With side 1/16 and tops 3/16 the shape lasts 14/16 of a cycle, silent for the last 2/16.
-		return castleFunc (pos, volume * 8, 1f, volume, size, size);
+		return castleFunc (pos, side * 8, 1f, side, top, top);
     }
 
 	/// <summary>

@@ -445,29 +445,29 @@ public class CreateStreets : MonoBehaviour
 
             // The bounds take file y, z and x into their x, y and z. This follows the axis turn
             // applied to the building object at the end of this method.
-            float min_y = pos1.y * building_scale;
-            float min_z = pos1.z * building_scale;
-            float min_x = pos1.x * building_scale;
+            float scaled_y = pos1.y * building_scale;
+            float scaled_z = pos1.z * building_scale;
+            float scaled_x = pos1.x * building_scale;
 
-            TmpBuilding.minPos.x = Mathf.Min(TmpBuilding.minPos.x, min_y);
-            TmpBuilding.minPos.y = Mathf.Min(TmpBuilding.minPos.y, min_z);
-            TmpBuilding.minPos.z = Mathf.Min(TmpBuilding.minPos.z, min_x);
+            TmpBuilding.minPos.x = Mathf.Min(TmpBuilding.minPos.x, scaled_y);
+            TmpBuilding.minPos.y = Mathf.Min(TmpBuilding.minPos.y, scaled_z);
+            TmpBuilding.minPos.z = Mathf.Min(TmpBuilding.minPos.z, scaled_x);
 
-            TmpBuilding.maxPos.x = Mathf.Max(TmpBuilding.maxPos.x, min_y);
-            TmpBuilding.maxPos.y = Mathf.Max(TmpBuilding.maxPos.y, min_z);
-            TmpBuilding.maxPos.z = Mathf.Max(TmpBuilding.maxPos.z, min_x);
+            TmpBuilding.maxPos.x = Mathf.Max(TmpBuilding.maxPos.x, scaled_y);
+            TmpBuilding.maxPos.y = Mathf.Max(TmpBuilding.maxPos.y, scaled_z);
+            TmpBuilding.maxPos.z = Mathf.Max(TmpBuilding.maxPos.z, scaled_x);
 
-            min_y = pos2.y * building_scale;
-            min_z = pos2.z * building_scale;
-            min_x = pos2.x * building_scale;
+            scaled_y = pos2.y * building_scale;
+            scaled_z = pos2.z * building_scale;
+            scaled_x = pos2.x * building_scale;
 
-            TmpBuilding.minPos.x = Mathf.Min(TmpBuilding.minPos.x, min_y);
-            TmpBuilding.minPos.y = Mathf.Min(TmpBuilding.minPos.y, min_z);
-            TmpBuilding.minPos.z = Mathf.Min(TmpBuilding.minPos.z, min_x);
+            TmpBuilding.minPos.x = Mathf.Min(TmpBuilding.minPos.x, scaled_y);
+            TmpBuilding.minPos.y = Mathf.Min(TmpBuilding.minPos.y, scaled_z);
+            TmpBuilding.minPos.z = Mathf.Min(TmpBuilding.minPos.z, scaled_x);
 
-            TmpBuilding.maxPos.x = Mathf.Max(TmpBuilding.maxPos.x, min_y);
-            TmpBuilding.maxPos.y = Mathf.Max(TmpBuilding.maxPos.y, min_z);
-            TmpBuilding.maxPos.z = Mathf.Max(TmpBuilding.maxPos.z, min_x);
+            TmpBuilding.maxPos.x = Mathf.Max(TmpBuilding.maxPos.x, scaled_y);
+            TmpBuilding.maxPos.y = Mathf.Max(TmpBuilding.maxPos.y, scaled_z);
+            TmpBuilding.maxPos.z = Mathf.Max(TmpBuilding.maxPos.z, scaled_x);
 
             TmpLine.material = TmpBuilding.whiteLinesMaterial;
             TmpLine.SetWidth(0.25f, 0.25f);

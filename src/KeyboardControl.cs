@@ -331,7 +331,7 @@ public class KeyboardControl : MonoBehaviour {
         float automatic_rotation_speed = 0.0f;
         float automatic_rotation_speed_damping = 0.0f;
         float ahead_altitude = transform.position.y;
-        float yaw;
+        float pitch;
 
         // The metal detector colours by the nearest building's owner within 250 units: blue for
         // mechanoid, green for palyar, red otherwise. Underground or above y 250 it always shows
@@ -1536,25 +1536,25 @@ public class KeyboardControl : MonoBehaviour {
                 // This is the nose pitch in degrees. When the ship is rolled past 45 degrees (z
                 // between 45 and 225), the x angle is mirrored by 180 so the value still reads as
                 // if upright.
-                yaw = transform.localEulerAngles.x;                          // "yaw" or "pitch"
+                pitch = transform.localEulerAngles.x;
                 if (transform.localEulerAngles.z < 45.0f || transform.localEulerAngles.z > 225.0f)
                 {
-                    yaw = 360.0f - yaw;
+                    pitch = 360.0f - pitch;
                 }
                 else
                 {
-                    if (yaw > 270.0f)
+                    if (pitch > 270.0f)
                     {
-                        yaw -= 180.0f;
+                        pitch -= 180.0f;
                     }
                     else
                     {
-                        yaw += 180.0f;
+                        pitch += 180.0f;
                     }
                 }
-                if (yaw >= 360.0f)
+                if (pitch >= 360.0f)
                 {
-                    yaw -= 360.0f;
+                    pitch -= 360.0f;
                 }
 
                 if (!fallingDown && !crash_landing)
@@ -1563,11 +1563,11 @@ public class KeyboardControl : MonoBehaviour {
                 }
             }
 
-            float pitch = transform.localEulerAngles.y;             // "roll"
+            float heading = transform.localEulerAngles.y;
 
-            if (pitch < 0.0f)
+            if (heading < 0.0f)
             {
-                pitch += 180.0f;
+                heading += 180.0f;
             }
 
             if (!fallingDown && !crash_landing)
@@ -1575,29 +1575,29 @@ public class KeyboardControl : MonoBehaviour {
                 // Only when the pitch is near level or near inverted, and no turn is happening, a
                 // heading within snapAngle (2 degrees) of a multiple of 90 is snapped exactly onto
                 // it.
-                if (yaw >= 315.0f || yaw <= 45.0f || (yaw <= 225 && yaw >= 135))
+                if (pitch >= 315.0f || pitch <= 45.0f || (pitch <= 225 && pitch >= 135))
                 {
                     if (!Input.GetKey("right") && !Input.GetKey("left") && rotation_Y == 0.0f)
                     {
-                        if (pitch < snapAngle)
+                        if (heading < snapAngle)
                         {
-                            transform.RotateAround(transform.position, transform.up, -pitch);
+                            transform.RotateAround(transform.position, transform.up, -heading);
                         }
-                        else if (Mathf.Abs(pitch - 90.0f) < snapAngle)
+                        else if (Mathf.Abs(heading - 90.0f) < snapAngle)
                         {
-                            transform.RotateAround(transform.position, transform.up, -(pitch - 90.0f));
+                            transform.RotateAround(transform.position, transform.up, -(heading - 90.0f));
                         }
-                        else if (Mathf.Abs(pitch - 180.0f) < snapAngle)
+                        else if (Mathf.Abs(heading - 180.0f) < snapAngle)
                         {
-                            transform.RotateAround(transform.position, transform.up, -(pitch - 180.0f));
+                            transform.RotateAround(transform.position, transform.up, -(heading - 180.0f));
                         }
-                        else if (Mathf.Abs(pitch - 270.0f) < snapAngle)
+                        else if (Mathf.Abs(heading - 270.0f) < snapAngle)
                         {
-                            transform.RotateAround(transform.position, transform.up, -(pitch - 270.0f));
+                            transform.RotateAround(transform.position, transform.up, -(heading - 270.0f));
                         }
-                        else if (Mathf.Abs(pitch - 360.0f) < snapAngle)
+                        else if (Mathf.Abs(heading - 360.0f) < snapAngle)
                         {
-                            transform.RotateAround(transform.position, transform.up, -(pitch - 360.0f));
+                            transform.RotateAround(transform.position, transform.up, -(heading - 360.0f));
                         }
                     }
                 }
@@ -1607,7 +1607,7 @@ public class KeyboardControl : MonoBehaviour {
             // equals the turn rate times tiltRatio (22), so a turn rate of 1 banks 22 degrees.
             if (!underground && !fallingDown && !crash_landing && altitude > 0 && !onRoof && movement_type == 1)
             {
-                if (yaw > 315 || (yaw < 225 && yaw > 135) || (yaw < 45))
+                if (pitch > 315 || (pitch < 225 && pitch > 135) || (pitch < 45))
                 {
                     automatic_rotation_speed = camera_rotation_speed_Y * tiltRatio;
                     if (transform.localEulerAngles.z < 45.0f || transform.localEulerAngles.z > 225.0f)
@@ -1664,8 +1664,8 @@ public class KeyboardControl : MonoBehaviour {
             {
                 // Forward motion is scale / time_per_sector per unit of camera_speed per second.
                 // At camera_speed 1 and the default of 219, crossing one sector takes 219 seconds.
-                float newValue = (CreateStreets.scale / time_per_sector);
-                offset = transform.forward * Time.deltaTime * camera_speed * newValue;
+                float sectorSpeed = CreateStreets.scale / time_per_sector;
+                offset = transform.forward * Time.deltaTime * camera_speed * sectorSpeed;
                 transform.position += offset;  // running speed
                 offset = transform.right * camera_side_speed;
                 transform.position += offset;  // running side speed
@@ -1840,7 +1840,7 @@ public class KeyboardControl : MonoBehaviour {
 
         /////////////
 
-        int updownValue = (int)Mathf.Round(yaw);
+        int updownValue = (int)Mathf.Round(pitch);
         if (updownValue == 360)
         {
             updownValue = 0;
@@ -1848,7 +1848,7 @@ public class KeyboardControl : MonoBehaviour {
         elevationLED.text = updownValue.ToString();
         // The elevation strip uses the same scheme as the compass. It is driven by the pitch,
         // which only has a value after the movement branch has run.
-        float distanceY = yaw - 360.0f;
+        float distanceY = pitch - 360.0f;
         elevationRectTransform.anchoredPosition3D = new Vector3(elevationX + distanceY * 0.8027f, elevationY - distanceY * 1.6916f, elevationZ - distanceY * 1.4994f);
 
         /////////////
@@ -2009,7 +2009,7 @@ public class KeyboardControl : MonoBehaviour {
                 {
                     // A nose pitched between 45 and 135, or between 225 and 315, hits the ground
                     // as a crash with a blackout. A shallower contact is treated as a landing.
-                    if ((yaw <= 315.0f && yaw >= 225.0f) || (yaw <= 135.0f && yaw >= 45.0f))
+                    if ((pitch <= 315.0f && pitch >= 225.0f) || (pitch <= 135.0f && pitch >= 45.0f))
                     {
                         Crash(true, roof);
                     }
