@@ -97,7 +97,7 @@ public class BensonAudioGenerator : MonoBehaviour
     }
 
     float GetSinWave(int index, float frequency, int sampleRate) {
-        return Mathf.Sin(2f * Mathf.PI * ((float)index / (float)sampleRate) * frequency);
+        return Mathf.Sin(2f * Mathf.PI * ((float)index / sampleRate) * frequency);
     }
 
     float GetBensonWave(char letter, int index, int sample_length, int sampleRate,float volume) {

@@ -109,7 +109,7 @@ public class CreateStreets : MonoBehaviour
 
                 file_name = file_name + j.ToString() + ".txt";
 
-                CreateBuilding(file_name, new Vector3((float)j, 1.0f, (float)i));
+                CreateBuilding(file_name, new Vector3(j, 1.0f, i));
             }
     }
 
@@ -269,8 +269,8 @@ public class CreateStreets : MonoBehaviour
             TmpLine.useWorldSpace = false;
             TmpLine.transform.SetParent(newLine.transform);
 
-            Vector3 pos1 = new Vector3(lines[index1].x, lines[index1].y, lines[index1].z);
-            Vector3 pos2 = new Vector3(lines[index2].x, lines[index2].y, lines[index2].z);
+            Vector3 pos1 = lines[index1];
+            Vector3 pos2 = lines[index2];
             TmpLine.SetPosition(0, pos1);
             TmpLine.SetPosition(1, pos2);
 
@@ -352,8 +352,8 @@ public class CreateStreets : MonoBehaviour
 
             // The rotate centre is in raw file units, the same space as firstVertex and
             // secondVertex. RotateBuildings applies building_scale only after rotating.
-            rotatingPart.rotateCenter = new Vector3((float)rotateX, (float)rotateY, 0.0f);
-            rotatingPart.rotateSpeed = (float)rotateObjectSpeed;
+            rotatingPart.rotateCenter = new Vector3(rotateX, rotateY, 0.0f);
+            rotatingPart.rotateSpeed = rotateObjectSpeed;
             rotatingPart.currentAngle = 0.0f;
         }
 
@@ -437,8 +437,8 @@ public class CreateStreets : MonoBehaviour
             TmpLine.useWorldSpace = false;
             TmpLine.transform.SetParent(TmpGameObject.transform);
 
-            Vector3 pos1 = new Vector3(lines[index1].x, lines[index1].y, lines[index1].z);
-            Vector3 pos2 = new Vector3(lines[index2].x, lines[index2].y, lines[index2].z);
+            Vector3 pos1 = lines[index1];
+            Vector3 pos2 = lines[index2];
 
             TmpLine.SetPosition(0, pos1 * building_scale);
             TmpLine.SetPosition(1, pos2 * building_scale);
@@ -523,8 +523,8 @@ public class CreateStreets : MonoBehaviour
             TmpLine.useWorldSpace = false;
             TmpLine.transform.SetParent(TmpGameObject.transform);
 
-            Vector3 pos1 = new Vector3(lines[index1].x, lines[index1].y, lines[index1].z);
-            Vector3 pos2 = new Vector3(lines[index2].x, lines[index2].y, lines[index2].z);
+            Vector3 pos1 = lines[index1];
+            Vector3 pos2 = lines[index2];
 
             TmpLine.SetPosition(0, pos1 * building_scale);
             TmpLine.SetPosition(1, pos2 * building_scale);
@@ -772,10 +772,8 @@ public class CreateStreets : MonoBehaviour
 
                 // The bounds move into world space only after positioning and before the 90 degree
                 // turn, so they stay axis-aligned with the unturned model.
-                var pos = item.minPos;
-                item.minPos = pos + item.gameObject.transform.position;
-                pos = item.maxPos;
-                item.maxPos = pos + item.gameObject.transform.position;
+                item.minPos += item.gameObject.transform.position;
+                item.maxPos += item.gameObject.transform.position;
 
                 // Rotate objects
                 item.gameObject.transform.RotateAround(item.gameObject.transform.position, transform.up, 90.0f);
@@ -901,8 +899,8 @@ public class CreateStreets : MonoBehaviour
             room.destinationRoom = 0;
             lineData = inp_stm.ReadLine();
 
-            // j is unused; only the stream end stops this loop, besides the breaks below.
-            for (int j=0;!inp_stm.EndOfStream;j++)
+            // Only the stream end stops this loop, besides the breaks below.
+            while (!inp_stm.EndOfStream)
             {
                 if (lineData.Substring(2, 7).Equals("PROMPT:"))
                 {
@@ -1492,7 +1490,7 @@ public class CreateStreets : MonoBehaviour
 
             // Key doors are cloned 3D items and are set 0.06 further out than flat doors, so they
             // sit outside the wall.
-            keyShift = 0.00f;
+            keyShift = 0.0f;
             if (keyObject)
                 keyShift = 0.06f;
 
@@ -1546,9 +1544,9 @@ public class CreateStreets : MonoBehaviour
                 door.x -= keyShift;
             }
 
-            float local_x = (float)door.x * roomScale;
+            float local_x = door.x * roomScale;
             // Room y is flipped to match the item placement in PlaceItems.
-            float local_y = (float)(roomObject.yLength - door.y) * roomScale;
+            float local_y = (roomObject.yLength - door.y) * roomScale;
 
             if (door.wall == 0 || door.wall == 2)
             {
@@ -1572,7 +1570,7 @@ public class CreateStreets : MonoBehaviour
                 TmpGameObject.transform.RotateAround(TmpGameObject.transform.position, transform.up, 90.0f);
 
 
-            switch ((int)door.wall)
+            switch (door.wall)
             {
                 case 0:
                     // centerPos is 0.7 inside the room from the door, at underground eye height,

@@ -979,7 +979,7 @@ public class GamePlay : MonoBehaviour
                 // The counter is left at 167, so the empty line repeats at the default
                 // three-second wait and the credits end here.
                 break;
-                case 168:
+            case 168:
                 benson_text = "MESSAGE FROM";
                 wait_time = 3;
                 messageCounter+=1;
@@ -1161,7 +1161,7 @@ public class GamePlay : MonoBehaviour
     {
         // Places the reward item ten units in x from the centre of the room at 09-06 before
         // announcing it.
-        createStreetsScript.passItem.gameObject.transform.position = createStreetsScript.room0906.center + new Vector3(-10, 00, 0);
+        createStreetsScript.passItem.gameObject.transform.position = createStreetsScript.room0906.center + new Vector3(-10, 0, 0);
         rewardApplied = true;
         BensonSequence(110);
     }

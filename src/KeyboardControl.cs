@@ -1883,7 +1883,7 @@ public class KeyboardControl : MonoBehaviour {
             }
             else
             {
-                altitudeLED.text = "ALT " + "****";
+                altitudeLED.text = "ALT ****";
             }
         }
 
@@ -2286,7 +2286,7 @@ public class KeyboardControl : MonoBehaviour {
             {
                 doorFound = true;
                 audioSource.PlayOneShot(clipDoor, volume);
-                transform.position = new Vector3(another.centerPos.x, another.centerPos.y, another.centerPos.z);
+                transform.position = another.centerPos;
                 // The turn depends on the pair of walls, so that the player faces into the new
                 // room.
                 switch (door.wall)
